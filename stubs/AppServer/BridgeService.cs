@@ -99,14 +99,15 @@ namespace AppServer
 
 		public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
 		{
-			Console.WriteLine("ProgramLogin(" + pDataIN[0] + ")");
-			if (string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+			string name = Convert.ToString(pDataIN[0]);
+			Console.WriteLine("ProgramLogin(" + name + ")");
+			if (string.IsNullOrEmpty(name))
 			{
 				pDataOUT = null;
 				pStError = "The login needs a user";
 				return 1;
 			}
-			user = Convert.ToString(pDataIN[0]);
+			user = name;
 			pDataOUT = new object[] { user };
 			pStError = "";
 			return 0;
