@@ -40,8 +40,7 @@ namespace KNmPahocBD
 		private void InicializaServer()
 		{
 			// Builds a new channel from the last values given to Set_Appserver, so Set_Appserver
-			// must have run once before any reconnect. The old channel is replaced without being
-			// closed.
+			// must have run once before any reconnect. Set_Appserver aborts the old channel.
 			Set_Appserver(g_valueA, g_valueB);
 			// A return of 1 from the server login is a failure, and it becomes a COMException
 			// carrying the server text. A communication failure or timeout during the login
@@ -63,6 +62,7 @@ namespace KNmPahocBD
 			g_valueA = valueA; g_valueB = valueB;
 			// Every call after this one goes through this channel. The contract requires a
 			// session, so a lost session needs a new channel and a new login.
+			if (com != null) ((IClientChannel)com).Abort();
 			com = new ServiceWrapper<IBridgeService>(valueA, valueB).Channel;
 		}
 
