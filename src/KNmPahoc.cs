@@ -92,10 +92,8 @@ namespace KNmPahocBD
 			}
 			catch (System.TimeoutException e)
 			{
-				InicializaServer();
-				object Response = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);  //Respuesta
-				if (Response == null) { return DBNull.Value; }
-				else { return Response; }
+				// The server may still be applying the delta, so it is not sent again.
+				throw new COMException(e.GetType().FullName + Message);
 			}
 			catch (Exception e)
 			{
@@ -536,11 +534,8 @@ namespace KNmPahocBD
 			}
 			catch (TimeoutException e)
 			{
-				InicializaServer();
-				object[] P_dataIN = (object[])pDataIN;
-				int response = com.EjecutarSQL(P_dataIN, out object[] P_dataOUT, out pStError); //Respuesta
-				pDataOUT = P_dataOUT;
-				return response;
+				// The server may still be running the statement, so it is not sent again.
+				throw new COMException(e.GetType().FullName + "  " + Message);
 			}
 			catch (Exception e)
 			{

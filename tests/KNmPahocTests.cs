@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Threading;
@@ -135,12 +137,47 @@ namespace Tests
 			Login("ana");
 			RestartHost();
 			object data; string error;
-			Assert.Equal(0, server.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error));
-			Assert.Equal(new object[] { "SELECT 1", "ana", null }, data);
+			Assert.Equal(0, server.Progreso(new object[] { "job" }, out data, out error));
+			Assert.Equal(new object[] { "job", "ana", null }, data);
 			Login("");
 			RestartHost();
-			COMException e = Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error));
+			COMException e = Assert.Throws<COMException>(() => server.Progreso(new object[] { "job" }, out data, out error));
 			Assert.Equal("The login needs a user", e.Message);
+		}
+
+		// The stand-in server prints a line a call; this writer makes each call take two seconds.
+		class SlowWriter : StringWriter
+		{
+			public override void WriteLine(string value) { Thread.Sleep(2000); }
+		}
+
+		// Logs in, gives the channel a one second timeout and slows the server down.
+		void LoginOnASlowServer()
+		{
+			Login("ana");
+			object channel = typeof(KNmPahoc).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+			((IContextChannel)channel).OperationTimeout = TimeSpan.FromSeconds(1);
+			Console.SetOut(new SlowWriter());
+		}
+
+		[Fact]
+		public void ATimeoutInApplyUpdatesOrEjecutarSQLIsThrownAndTheCallIsNotSentAgain()
+		{
+			TextWriter output = Console.Out;
+			try
+			{
+				int errors; object owner = null, data; string error;
+				LoginOnASlowServer();
+				Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => server.AS_ApplyUpdates("Orders", new byte[] { 1 }, 0, out errors, ref owner)).Message);
+				Console.SetOut(output);
+				server.Set_Appserver("localhost", port.ToString());
+				LoginOnASlowServer();
+				Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => server.EjecutarSQL(new object[] { "UPDATE t" }, out data, out error)).Message);
+			}
+			finally
+			{
+				Console.SetOut(output);
+			}
 		}
 
 		[Fact]
