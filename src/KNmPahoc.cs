@@ -33,15 +33,15 @@ namespace KNmPahocBD
 		/// errors for timeouts and, in the later methods, for lost connections.
 		/// </summary>
 		string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-		string g_valueA;
-		string g_valueB;
+		string g_server;
+		string g_port;
 
 		//DEFINICIONES
 		private void InicializaServer()
 		{
 			// Builds a new channel from the last values given to Set_Appserver, so Set_Appserver
 			// must have run once before any reconnect. Set_Appserver aborts the old channel.
-			Set_Appserver(g_valueA, g_valueB);
+			Set_Appserver(g_server, g_port);
 			// A return of 1 from the server login is a failure, and it becomes a COMException
 			// carrying the server text. A communication failure or timeout during the login
 			// returns 0 instead, so the caller then retries on a channel that may still be
@@ -59,7 +59,7 @@ namespace KNmPahocBD
 
 		public void Set_Appserver(string valueA, string valueB)
 		{
-			g_valueA = valueA; g_valueB = valueB;
+			g_server = valueA; g_port = valueB;
 			// Every call after this one goes through this channel. The contract requires a
 			// session, so a lost session needs a new channel and a new login.
 			if (com != null) ((IClientChannel)com).Abort();
